@@ -67,7 +67,7 @@ public class AIController : MonoBehaviour, IHitable
                 }
             }
         }
-        if (!_hasTarget)
+        if (!_seesPlayer && !_hasTarget)
         {
             MoveTo(_lastSeen);
         }

@@ -15,7 +15,7 @@ public class Level : MonoBehaviour
     {
         foreach (var s in Spawnables)
         {
-            Gizmos.DrawCube(s, transform.position + Vector3.one + Vector3.up * 20);
+            Gizmos.DrawCube(transform.position + s, Vector3.one + Vector3.up * 20);
         }
     }
 }

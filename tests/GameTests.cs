@@ -156,9 +156,10 @@ public class GameTests
         Hud hud = Load();
         PlacePlayer(hud);
         Rigidbody near = Enemy(5).GetComponent<Rigidbody>(), far = Enemy(20).GetComponent<Rigidbody>();
-        Run(20);
+        Run(40);
         Assert.True(near.velocity.magnitude < 0.01f);
-        Assert.True(far.velocity.z < -1);
+        // One push a step tops out at 4.8 m/s.
+        Assert.InRange(far.velocity.z, -4.8f, -1);
         Object.Instantiate(Resources.Load<GameObject>("Obstacles/Block"), new Vector3(1000, 0, 12), Quaternion.identity);
         var trail = hud.Player.GetComponent<PlayerPath>().Waypoints;
         trail.Clear();
